@@ -1,3 +1,4 @@
+using Common;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -116,7 +117,7 @@ public class Cube : MonoBehaviour {
 		}
 	}
 
-	public void RefreshPosition(bool item3){
+	public void RefreshPosition(bool item3 = false){
 		if (transform.localPosition != new Vector3 (70 * column, 70 * row, 0)) {
 			cubeTP.from = transform.localPosition;
 			cubeTP.ResetToBeginning ();

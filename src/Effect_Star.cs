@@ -1,3 +1,4 @@
+using Common;
 using UnityEngine;
 
 public class Effect_Star : MonoBehaviour {

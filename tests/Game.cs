@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Starts the game as the example does: the scene stand-in, then frames of the player loop.
+/// </summary>
+public static class Game
+{
+    static Game()
+    {
+        Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs"));
+    }
+
+    /// <summary>
+    /// A new run: the game's statics as at program start, the activity's switch set, the save
+    /// wiped unless kept, the inspector set, then the first frames.
+    /// </summary>
+    public static GameManager Start(int sdkSwitch = 1, bool keepSave = false, Action<GameManager> inspector = null)
+    {
+        GameManager.firstOpen = true;
+        GameManager.giftPopupIsOpen = false;
+        GameManager.giftPopupTimer = 0;
+        GameManager.isGaming = GameManager.gameOver = GameManager.cubeIsMoving = false;
+        GameActivity.sdkSwitch = sdkSwitch;
+        GameActivity.paid = false;
+        GameScene.Build();
+        if (!keepSave)
+        {
+            PlayerPrefs.DeleteAll();
+        }
+        var gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
+        inspector?.Invoke(gameManager);
+        PlayerLoop.Run(0.5f);
+        return gameManager;
+    }
+
+    /// <summary>Closes the welcome gift, starts a new game and waits until the last cube lands.</summary>
+    public static GameManager NewGame(int sdkSwitch = 1, Action<GameManager> inspector = null)
+    {
+        var gameManager = Start(sdkSwitch, false, inspector);
+        GameScene.Click("GiftPopup", "Close");
+        GameScene.Click("MainMenuPanel", "NewGame");
+        WaitForTaps();
+        return gameManager;
+    }
+
+    /// <summary>Runs frames until taps are open again (at most 20 s).</summary>
+    public static void WaitForTaps()
+    {
+        PlayerLoop.Run(0.3f);
+        for (int i = 0; i < 1000 && GameManager.cubeIsMoving; i++)
+        {
+            PlayerLoop.Frame();
+        }
+        Assert.False(GameManager.cubeIsMoving);
+        Assert.Empty(PlayerLoop.errors);
+    }
+}
