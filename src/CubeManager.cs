@@ -402,7 +402,7 @@ public class CubeManager: MonoBehaviour
             AllCubeList.Remove(result[i]);
             AllCubeDataList.Remove(result[i].cubeData);
 
-            RowCubeList[result[i].row].Remove(result[i]);
+            RowCubeList.Find(r => r.Contains(result[i])).Remove(result[i]);
             ColumnCubeList[result[i].column].Remove(result[i]);
         }
 

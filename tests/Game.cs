@@ -58,3 +58,45 @@ public static class Game
         Assert.Empty(PlayerLoop.errors);
     }
 }
+
+/// <summary>The board as the player sees it.</summary>
+public static class Board
+{
+    public static System.Collections.Generic.List<Cube> Cubes
+    {
+        get { return GameManager.Instance.GetCubeManager().AllCubeList; }
+    }
+
+    public static Cube At(int row, int column)
+    {
+        return Cubes.Find(c => c.row == row && c.column == column);
+    }
+
+    /// <summary>Gives every cube the colour that the pattern gives its cell, as item 2 does.</summary>
+    public static void Paint(Func<int, int, int> colour)
+    {
+        foreach (var cube in Cubes)
+        {
+            cube.SwitchColor(colour(cube.row, cube.column));
+        }
+    }
+
+    /// <summary>No two side by side share a colour, but for the pair 3-3 at the top left.</summary>
+    public static void PaintOnePairLeft()
+    {
+        Paint((row, column) => row == 9 && column < 2 ? 3 : 1 + (row + 2 * column) % 5);
+    }
+
+    /// <summary>A cell whose cube has a neighbour of its colour, or null.</summary>
+    public static (int row, int column)? FindMove()
+    {
+        foreach (var cube in Cubes)
+        {
+            if (Cubes.Exists(c => c.color == cube.color && Math.Abs(c.row - cube.row) + Math.Abs(c.column - cube.column) == 1))
+            {
+                return (cube.row, cube.column);
+            }
+        }
+        return null;
+    }
+}
