@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>Jobs 1 to 5: the start, a new game, clearing groups, the hint and the win popup.</summary>
 public class PlayTests
 {
-    private static string Item(string panel, string key)
+    internal static string Item(string panel, string key)
     {
         var item = GameObject.Find(panel).GetComponent<UIManagerBase>()[key];
         return item.target.gameObject.activeInHierarchy ? (item.name == null ? "shown" : item.Get().ToString()) : null;
@@ -46,6 +46,7 @@ public class PlayTests
         {
             Assert.Equal(gameManager.originalCubeColorList[colour - 1], Board.Cubes.Count(c => c.color == colour));
         }
+        PlayerLoop.Run(0.1f);
         Assert.All(Board.Cubes, c => Assert.Equal(new Vector3(70 * c.column, 70 * c.row), c.transform.localPosition));
     }
 

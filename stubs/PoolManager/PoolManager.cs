@@ -45,9 +45,13 @@ namespace PathologicalGames
             return instance;
         }
 
+        /// <summary>An instance that is not spawned stays as it is.</summary>
         public void Despawn(Transform instance)
         {
-            spawned.Remove(instance);
+            if (!spawned.Remove(instance))
+            {
+                return;
+            }
             despawned.Add(instance);
             instance.gameObject.SetActive(false);
         }
