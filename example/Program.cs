@@ -11,6 +11,18 @@ public static class Program
     public static void Main(string[] args)
     {
         GameScene.Build();
+        // Each argument NAME=VALUE sets that field of the GameManager script, as Unity's inspector does.
+        var gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
+        foreach (var pair in args.Select(a => a.Split('=')))
+        {
+            var field = typeof(GameManager).GetField(pair[0]);
+            if (field == null || pair.Length != 2)
+            {
+                Console.WriteLine("not an inspector setting: " + string.Join("=", pair));
+                continue;
+            }
+            field.SetValue(gameManager, Convert.ChangeType(pair[1], field.FieldType, CultureInfo.InvariantCulture));
+        }
         PlayerLoop.Run(2f);
         PrintScreen();
         string line;

@@ -69,6 +69,8 @@ public class Cube : MonoBehaviour {
 			column = (index - 1) % 10;
 		originalRow = row;
 		originalColumn = column;
+		// A pooled cube gets new data, so the CubeData that a saved board still holds is not overwritten.
+		cubeData = new CubeData ();
 		cubeData.color = color;
 		cubeData.row = row;
 		cubeData.column = column;

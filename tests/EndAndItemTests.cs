@@ -11,21 +11,12 @@ public class EndAndItemTests
         return PlayTests.Item(panel, key);
     }
 
-    /// <summary>Clears the last pair; the rest go one by one and the level settles.</summary>
-    private static void ClearTheLastPair()
-    {
-        Board.PaintOnePairLeft();
-        GameScene.Tap(9, 0);
-        PlayerLoop.Run(1.2f);
-        Assert.True(GameManager.gameOver);
-    }
-
     [Fact]
     public void WithNoMoveLeftTheRestGoesAndAPassedLevelSettlesIntoTheNext()
     {
         var gameManager = Game.NewGame();
         gameManager.GetGameStatus().AddScore(980);
-        ClearTheLastPair();
+        Board.ClearTheLastPair();
         int reward = gameManager.GetGameStatus().gameOverReward;
         Assert.InRange(reward, 380, 3800 - 380);
         Assert.Equal(0, reward % 380);
@@ -52,7 +43,7 @@ public class EndAndItemTests
     {
         var gameManager = Game.NewGame();
         gameManager.GetGameStatus().AddScore(100);
-        ClearTheLastPair();
+        Board.ClearTheLastPair();
         PlayerLoop.Run(3f);
         Assert.Equal("shown", Item("GameOverPopup", "failed"));
         Assert.Equal((1, 0), (gameManager.GetGameData().lastLevel, gameManager.GetGameData().lastData.Count));
@@ -66,13 +57,13 @@ public class EndAndItemTests
         Game.WaitForTaps();
         Assert.Equal((2, 0, 100), (gameManager.GetGameData().diamond, gameManager.GetGameStatus().currentScore, Board.Cubes.Count));
 
-        ClearTheLastPair();
+        Board.ClearTheLastPair();
         PlayerLoop.Run(3f);
         GameScene.Click("GameOverPopup", "Restart");
         Game.WaitForTaps();
         Assert.Equal((1, 0, 100), (gameManager.GetGameStatus().currentLevel, gameManager.GetGameStatus().currentScore, Board.Cubes.Count));
 
-        ClearTheLastPair();
+        Board.ClearTheLastPair();
         PlayerLoop.Run(3f);
         GameScene.Click("GameOverPopup", "BackToMenu");
         PlayerLoop.Run(0.1f);

@@ -81,10 +81,16 @@ public static class Board
         }
     }
 
-    /// <summary>No two side by side share a colour, but for the pair 3-3 at the top left.</summary>
-    public static void PaintOnePairLeft()
+    /// <summary>
+    /// Paints a full board so that no two side by side share a colour but the pair at the top left,
+    /// and clears that pair: no move is left, so the game is over.
+    /// </summary>
+    public static void ClearTheLastPair()
     {
         Paint((row, column) => row == 9 && column < 2 ? 3 : 1 + (row + 2 * column) % 5);
+        GameScene.Tap(9, 0);
+        PlayerLoop.Run(1.2f);
+        Assert.True(GameManager.gameOver);
     }
 
     /// <summary>A cell whose cube has a neighbour of its colour, or null.</summary>

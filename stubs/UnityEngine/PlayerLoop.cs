@@ -41,7 +41,7 @@ namespace UnityEngine
 
             var behaviours = GameObject.all.Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
-            foreach (var behaviour in behaviours.Where(Runs))
+            foreach (var behaviour in behaviours)
             {
                 if (!behaviour.started && Runs(behaviour))
                 {
