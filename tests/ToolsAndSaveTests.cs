@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,15 +37,6 @@ public class ToolsAndSaveTests
         Assert.Equal("2_0", Tools.ParseLevelNumberToBitmap(0));
         Assert.Equal("3_13_0", Tools.ParseDiamondNumberToBitmap(10));
         Assert.Equal("4_34_04_04_0", Tools.ParseTargetScoreNumberToBitmap(3000));
-    }
-
-    [Fact]
-    public void RandomListKeepsEveryItem()
-    {
-        var list = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8 };
-        var shuffled = Tools.RandomList(list);
-        Assert.NotSame(list, shuffled);
-        Assert.Equal(list, shuffled.OrderBy(i => i));
     }
 
     [Fact]

@@ -24,7 +24,7 @@ namespace UnityEngine
         /// <summary>Both ends are included.</summary>
         public static float Range(float min, float max)
         {
-            return min + (float)random.NextDouble() * (max - min);
+            return min + random.Next((1 << 24) + 1) / (float)(1 << 24) * (max - min);
         }
 
         public static Vector3 insideUnitSphere
