@@ -6,11 +6,6 @@ using Xunit;
 /// <summary>Jobs 6 to 9: game over and its settle, and the three items.</summary>
 public class EndAndItemTests
 {
-    private static string Item(string panel, string key)
-    {
-        return PlayTests.Item(panel, key);
-    }
-
     [Fact]
     public void WithNoMoveLeftTheRestGoesAndAPassedLevelSettlesIntoTheNext()
     {
@@ -20,13 +15,13 @@ public class EndAndItemTests
         int reward = gameManager.GetGameStatus().gameOverReward;
         Assert.InRange(reward, 380, 3800 - 380);
         Assert.Equal(0, reward % 380);
-        Assert.Equal(Tools.ParseScoreNumberToBitmap(reward), Item("GameOverPopup", "reward"));
+        Assert.Equal(Tools.ParseScoreNumberToBitmap(reward), Game.Item("GameOverPopup", "reward"));
         Assert.NotEqual(Vector3.zero, Camera.main.transform.localPosition);
 
         PlayerLoop.Run(3f);
-        Assert.Equal("1_0", Item("GameOverPopup", "reward"));
+        Assert.Equal("1_0", Game.Item("GameOverPopup", "reward"));
         Assert.NotNull(GameObject.Find("Effect_Firework"));
-        Assert.Null(Item("GameOverPopup", "failed"));
+        Assert.Null(Game.Item("GameOverPopup", "failed"));
         Assert.Equal(2, gameManager.GetGameData().lastLevel);
         Assert.Empty(gameManager.GetGameData().lastData);
 
@@ -45,12 +40,12 @@ public class EndAndItemTests
         gameManager.GetGameStatus().AddScore(100);
         Board.ClearTheLastPair();
         PlayerLoop.Run(3f);
-        Assert.Equal("shown", Item("GameOverPopup", "failed"));
+        Assert.Equal("shown", Game.Item("GameOverPopup", "failed"));
         Assert.Equal((1, 0), (gameManager.GetGameData().lastLevel, gameManager.GetGameData().lastData.Count));
 
         gameManager.GetGameData().diamond = 9;
         GameScene.Click("GameOverPopup", "Reborn");
-        Assert.Equal("shown", Item("GiftPopup", "gift2"));
+        Assert.Equal("shown", Game.Item("GiftPopup", "gift2"));
         GameScene.Click("GiftPopup", "Close");
         gameManager.GetGameData().diamond = 12;
         GameScene.Click("GameOverPopup", "Reborn");
@@ -78,22 +73,22 @@ public class EndAndItemTests
         var gameManager = Game.NewGame();
         var data = gameManager.GetGameData();
         GameScene.Click("MainGamePanel", "UseItem1");
-        Assert.Equal("shown", Item("GiftPopup", "gift2"));
+        Assert.Equal("shown", Game.Item("GiftPopup", "gift2"));
         Assert.False(GameManager.isUsingItem1);
         GameScene.Click("GiftPopup", "Close");
 
         data.item1Count = 1;
         GameScene.Click("MainGamePanel", "UseItem1");
-        Assert.Equal("shown", Item("MainGamePanel", "item1using"));
+        Assert.Equal("shown", Game.Item("MainGamePanel", "item1using"));
         GameScene.Tap(5, 5);
         Assert.Equal(Board.At(5, 5).transform.localPosition + new Vector3(-315, -411), GameObject.Find("item1pos").transform.localPosition);
         GameScene.Tap(5, 5);
         PlayerLoop.Run(0.1f);
-        Assert.Equal("shown", Item("BonusPopup", "bomb"));
+        Assert.Equal("shown", Game.Item("BonusPopup", "bomb"));
         Game.WaitForTaps();
         PlayerLoop.Run(1.5f);
         Assert.Equal((0, 91), (data.item1Count, Board.Cubes.Count));
-        Assert.Null(Item("MainGamePanel", "item1using"));
+        Assert.Null(Game.Item("MainGamePanel", "item1using"));
 
         data.diamond = 5;
         GameScene.Click("MainGamePanel", "UseItem1");
@@ -107,7 +102,7 @@ public class EndAndItemTests
         GameScene.Click("MainGamePanel", "UseItem3");
         Assert.False(GameManager.isUsingItem1);
         Assert.Equal(1, data.item1Count);
-        Assert.Null(Item("MainGamePanel", "item1using"));
+        Assert.Null(Game.Item("MainGamePanel", "item1using"));
     }
 
     [Fact]
@@ -119,12 +114,12 @@ public class EndAndItemTests
         var others = Enumerable.Range(1, 5).Where(c => c != cube.color).ToArray();
         GameScene.Click("MainGamePanel", "UseItem2");
         GameScene.Tap(0, 0);
-        Assert.Equal(others.Select(c => "cube" + c), Enumerable.Range(1, 4).Select(i => Item("MainGamePanel", "cube" + i + "color")));
+        Assert.Equal(others.Select(c => "cube" + c), Enumerable.Range(1, 4).Select(i => Game.Item("MainGamePanel", "cube" + i + "color")));
         GameScene.Click("MainGamePanel", "SelectColor", "2");
         PlayerLoop.Run(0.6f);
         Assert.Equal(others[1], cube.color);
         Assert.Equal(0, gameManager.GetGameData().item2Count);
-        Assert.Null(Item("MainGamePanel", "item2popup"));
+        Assert.Null(Game.Item("MainGamePanel", "item2popup"));
     }
 
     [Fact]

@@ -46,6 +46,13 @@ public static class Game
         return gameManager;
     }
 
+    /// <summary>What the panel's item shows: its value, "shown", or null while hidden.</summary>
+    public static string Item(string panel, string key)
+    {
+        var item = GameObject.Find(panel).GetComponent<UIManagerBase>()[key];
+        return item.target.gameObject.activeInHierarchy ? (item.name == null ? "shown" : item.Get().ToString()) : null;
+    }
+
     /// <summary>Runs frames until taps are open again (at most 20 s).</summary>
     public static void WaitForTaps()
     {

@@ -7,11 +7,6 @@ using Xunit;
 /// <summary>Jobs 10 to 17: pause, continue, gifts, ads, saving, the inspector, language and exit.</summary>
 public class MenuAndSaveTests
 {
-    private static string Item(string panel, string key)
-    {
-        return PlayTests.Item(panel, key);
-    }
-
     private static string Cells()
     {
         return string.Join(" ", Board.Cubes.OrderBy(c => c.row * 10 + c.column).Select(c => c.row + "," + c.column + ":" + c.color));
@@ -22,10 +17,10 @@ public class MenuAndSaveTests
     {
         var gameManager = Game.NewGame();
         GameScene.Click("MainGamePanel", "Pause");
-        Assert.Equal(("fxon", "musicon"), (Item("PausePopup", "sound"), Item("PausePopup", "music")));
+        Assert.Equal(("fxon", "musicon"), (Game.Item("PausePopup", "sound"), Game.Item("PausePopup", "music")));
         GameScene.Click("PausePopup", "ChangeSetting", "sound");
         GameScene.Click("PausePopup", "ChangeSetting", "music");
-        Assert.Equal(("fxoff", "musicoff"), (Item("PausePopup", "sound"), Item("PausePopup", "music")));
+        Assert.Equal(("fxoff", "musicoff"), (Game.Item("PausePopup", "sound"), Game.Item("PausePopup", "music")));
         Assert.False(gameManager.GetGameData().sound);
         Assert.Equal(0f, GameObject.Find("ui_click").GetComponent<AudioSource>().volume);
         Assert.True(AudioManager.bgm.mute);
@@ -51,8 +46,8 @@ public class MenuAndSaveTests
         GameScene.Click("MainGamePanel", "Pause");
         GameScene.Click("PausePopup", "BackToMenu");
         PlayerLoop.Run(0.1f);
-        Assert.Equal("shown", Item("MainMenuPanel", "btn_loadgame"));
-        Assert.Null(Item("MainMenuPanel", "reborn"));
+        Assert.Equal("shown", Game.Item("MainMenuPanel", "btn_loadgame"));
+        Assert.Null(Game.Item("MainMenuPanel", "reborn"));
         GameScene.Click("GiftPopup", "Close");
         GameScene.Click("MainMenuPanel", "LoadGame");
         Game.WaitForTaps();
@@ -65,11 +60,11 @@ public class MenuAndSaveTests
         PlayerLoop.Run(3f);
         GameScene.Click("GameOverPopup", "BackToMenu");
         PlayerLoop.Run(0.1f);
-        Assert.Equal("shown", Item("MainMenuPanel", "reborn"));
+        Assert.Equal("shown", Game.Item("MainMenuPanel", "reborn"));
         GameScene.Click("GiftPopup", "Close");
         gameManager.GetGameData().diamond = 9;
         GameScene.Click("MainMenuPanel", "LoadGame");
-        Assert.Equal("shown", Item("GiftPopup", "gift2"));
+        Assert.Equal("shown", Game.Item("GiftPopup", "gift2"));
         Assert.Null(GameObject.Find("MainGamePanel"));
         GameScene.Click("GiftPopup", "Close");
         gameManager.GetGameData().diamond = 10;
@@ -83,7 +78,7 @@ public class MenuAndSaveTests
     {
         var gameManager = Game.Start();
         GameScene.Click("GiftPopup", "Purchase");
-        Assert.Equal((null, "shown", "shown"), (Item("GiftPopup", "notice1"), Item("GiftPopup", "notice2"), Item("GiftPopup", "exitbtn1")));
+        Assert.Equal((null, "shown", "shown"), (Game.Item("GiftPopup", "notice1"), Game.Item("GiftPopup", "notice2"), Game.Item("GiftPopup", "exitbtn1")));
         GameScene.Click("GiftPopup", "Purchase");
         PlayerLoop.Run(0.1f);
         Assert.Null(GameObject.Find("GiftPopup"));
@@ -91,16 +86,16 @@ public class MenuAndSaveTests
 
         gameManager = Game.Start(sdkSwitch: 0);
         GameScene.Click("GiftPopup", "Purchase");
-        Assert.Equal((null, "shown"), (Item("GiftPopup", "notice3"), Item("GiftPopup", "notice4")));
+        Assert.Equal((null, "shown"), (Game.Item("GiftPopup", "notice3"), Game.Item("GiftPopup", "notice4")));
         GameScene.Click("GiftPopup", "Purchase");
-        Assert.Equal((null, "shown", "shown"), (Item("GiftPopup", "gift5"), Item("GiftPopup", "gift3"), Item("GiftPopup", "exitbtn1")));
+        Assert.Equal((null, "shown", "shown"), (Game.Item("GiftPopup", "gift5"), Game.Item("GiftPopup", "gift3"), Game.Item("GiftPopup", "exitbtn1")));
         GameScene.Click("GiftPopup", "Purchase");
         PlayerLoop.Run(0.1f);
         Assert.Null(GameObject.Find("GiftPopup"));
         Assert.Equal(0, gameManager.GetGameData().diamond);
 
         Game.Start(sdkSwitch: 2);
-        Assert.Equal(new Color(0.745098054f, 0.745098054f, 0.745098054f).ToString(), Item("GiftPopup", "price1"));
+        Assert.Equal(new Color(0.745098054f, 0.745098054f, 0.745098054f).ToString(), Game.Item("GiftPopup", "price1"));
     }
 
     [Fact]
@@ -118,7 +113,7 @@ public class MenuAndSaveTests
         PlayerLoop.Run(29f);
         Assert.Null(GameObject.Find("GiftPopup"));
         PlayerLoop.Run(1.1f);
-        Assert.Equal("shown", Item("GiftPopup", "gift2"));
+        Assert.Equal("shown", Game.Item("GiftPopup", "gift2"));
     }
 
     [Fact]
@@ -157,7 +152,7 @@ public class MenuAndSaveTests
         PlayerLoop.Quit();
 
         gameManager = Game.Start(keepSave: true);
-        Assert.Equal(("3_7", "shown"), (Item("MainMenuPanel", "diamond"), Item("MainMenuPanel", "btn_loadgame")));
+        Assert.Equal(("3_7", "shown"), (Game.Item("MainMenuPanel", "diamond"), Game.Item("MainMenuPanel", "btn_loadgame")));
         Assert.False(gameManager.GetGameData().sound);
         GameScene.Click("GiftPopup", "Close");
         GameScene.Click("MainMenuPanel", "LoadGame");
@@ -165,7 +160,7 @@ public class MenuAndSaveTests
         Assert.Equal(cells, Cells());
 
         gameManager = Game.Start(keepSave: true, inspector: g => g.clearData = true);
-        Assert.Equal(("3_0", null), (Item("MainMenuPanel", "diamond"), Item("MainMenuPanel", "btn_loadgame")));
+        Assert.Equal(("3_0", null), (Game.Item("MainMenuPanel", "diamond"), Game.Item("MainMenuPanel", "btn_loadgame")));
     }
 
     [Fact]

@@ -6,26 +6,20 @@ using Xunit;
 /// <summary>Jobs 1 to 5: the start, a new game, clearing groups, the hint and the win popup.</summary>
 public class PlayTests
 {
-    internal static string Item(string panel, string key)
-    {
-        var item = GameObject.Find(panel).GetComponent<UIManagerBase>()[key];
-        return item.target.gameObject.activeInHierarchy ? (item.name == null ? "shown" : item.Get().ToString()) : null;
-    }
-
     [Fact]
     public void StartShowsTheMenuTheWelcomeGiftAndPlaysTheMusic()
     {
         Game.Start();
-        Assert.Equal("3_0", Item("MainMenuPanel", "diamond"));
-        Assert.Equal("2_0", Item("MainMenuPanel", "lastlevel"));
-        Assert.Null(Item("MainMenuPanel", "btn_loadgame"));
-        Assert.Equal("shown", Item("GiftPopup", "gift1"));
+        Assert.Equal("3_0", Game.Item("MainMenuPanel", "diamond"));
+        Assert.Equal("2_0", Game.Item("MainMenuPanel", "lastlevel"));
+        Assert.Null(Game.Item("MainMenuPanel", "btn_loadgame"));
+        Assert.Equal("shown", Game.Item("GiftPopup", "gift1"));
         Assert.True(AudioManager.bgm.isPlaying);
         Assert.Equal("bgm", AudioManager.bgm.clip.name);
 
         Game.Start(sdkSwitch: 0);
-        Assert.Null(Item("GiftPopup", "gift1"));
-        Assert.Equal("shown", Item("GiftPopup", "gift5"));
+        Assert.Null(Game.Item("GiftPopup", "gift1"));
+        Assert.Equal("shown", Game.Item("GiftPopup", "gift5"));
     }
 
     [Fact]
@@ -40,7 +34,7 @@ public class PlayTests
 
         var status = gameManager.GetGameStatus();
         Assert.Equal((1, 1000, 0), (status.currentLevel, status.targetScore, status.currentScore));
-        Assert.Equal("4_14_04_04_0", Item("MainGamePanel", "target"));
+        Assert.Equal("4_14_04_04_0", Game.Item("MainGamePanel", "target"));
         Assert.Equal(100, Board.Cubes.Count);
         for (int colour = 1; colour <= 5; colour++)
         {
@@ -62,7 +56,7 @@ public class PlayTests
 
         GameScene.Tap(3, 0);
         PlayerLoop.Run(0.1f);
-        Assert.Equal("10", Item("BonusPopup", "count"));
+        Assert.Equal("10", Game.Item("BonusPopup", "count"));
         Assert.NotNull(GameObject.Find("Effect_Lightning"));
         Game.WaitForTaps();
         PlayerLoop.Run(1.5f);
