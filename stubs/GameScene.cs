@@ -316,7 +316,6 @@ public static class GameScene
     {
         var root = Root("Cube");
         var cube = root.AddComponent<Cube>();
-        cube.cubeData = new CubeData();
         cube.bg = Child(root.transform, "bg").AddComponent<UISprite>();
         cube.cubeBg = cube.bg.gameObject;
         cube.cubeTP = Tween<TweenPosition>(root, 0.3f);
