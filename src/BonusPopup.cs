@@ -26,10 +26,13 @@ public class BonusPopup : UIManagerBase
     /// </summary>
     private void Build(bool bomb, List<Cube> cubes)
     {
+        // Scored in the order of removal: sorted like CubeManager.Normal, the last one first.
+        List<Cube> removed = new List<Cube>(cubes);
+        removed.Sort(new CubeComparer());
         int score = 0;
-        for (int i = 0; i < cubes.Count; i++)
+        for (int i = 0; i < removed.Count; i++)
         {
-            score += Tools.CalcScore(i, cubes[i].color == 5);
+            score += Tools.CalcScore(removed.Count - 1 - i, removed[i].color == 5);
         }
         this["count"].Set(cubes.Count.ToString());
         this["score"].Set(Tools.ParseScoreNumberToBitmap(score));

@@ -78,6 +78,8 @@ public class EndAndItemTests
         GameScene.Click("GiftPopup", "Close");
 
         data.item1Count = 1;
+        Board.Paint((row, column) => row == 4 && column == 4 ? 5 : 1 + (row + column) % 4);
+        int score = gameManager.GetGameStatus().currentScore;
         GameScene.Click("MainGamePanel", "UseItem1");
         Assert.Equal("shown", Game.Item("MainGamePanel", "item1using"));
         GameScene.Tap(5, 5);
@@ -85,9 +87,11 @@ public class EndAndItemTests
         GameScene.Tap(5, 5);
         PlayerLoop.Run(0.1f);
         Assert.Equal("shown", Game.Item("BonusPopup", "bomb"));
+        string popupScore = Game.Item("BonusPopup", "score");
         Game.WaitForTaps();
         PlayerLoop.Run(1.5f);
         Assert.Equal((0, 91), (data.item1Count, Board.Cubes.Count));
+        Assert.Equal(Tools.ParseScoreNumberToBitmap(gameManager.GetGameStatus().currentScore - score), popupScore);
         Assert.Null(Game.Item("MainGamePanel", "item1using"));
 
         data.diamond = 5;
