@@ -87,7 +87,8 @@ public class Cube : MonoBehaviour {
 		cubeTP.animationCurve = beginningCurve;
 
 		// Only the last cube to spawn starts the game when it lands: index 100 on a new board,
-		// otherwise the saved cube count.
+		// otherwise the saved cube count. A pooled cube may still hold that listener from before.
+		cubeTP.onFinished.Clear ();
 		if ((index == (GameManager.newGame||Singleton<GameManager>.Instance.GetGameData().lastData==null||Singleton<GameManager>.Instance.GetGameData().lastData.Count==0 ? 100 : Singleton<GameManager>.Instance.GetGameData().lastData.Count))) {
 			cubeTP.AddOnFinished (()=>{
 				Singleton<GameManager>.Instance.GetCubeManager().GameStart();

@@ -170,8 +170,8 @@ public class CubeManager: MonoBehaviour
                             pickColor();
                         }
                     }
-                    else if (color + 1 == AllCubeList[i - 2].color && rand1 < 0f && color + 1 != AllCubeList[i - 11].color && rand2 < 0f
-                        || color + 1 != AllCubeList[i - 2].color && rand1 > 0f && color + 1 != AllCubeList[i - 11].color && rand2 < 0f)
+                    else if (color + 1 == AllCubeList[i - 2].color && rand1 < 0f
+                        || color + 1 != AllCubeList[i - 2].color && rand1 > 0f)
                     {
                         float rand1_Abs = Mathf.Abs(rand1);
                         if (UnityEngine.Random.Range(0f, 1f) <= rand1_Abs)
@@ -179,8 +179,8 @@ public class CubeManager: MonoBehaviour
                             pickColor();
                         }
                     }
-                    else if (color + 1 != AllCubeList[i - 2].color && rand1 < 0f && color + 1 == AllCubeList[i - 11].color && rand2 < 0f
-                            || color + 1 != AllCubeList[i - 2].color && rand1 < 0f && color + 1 != AllCubeList[i - 11].color && rand2 > 0f)
+                    else if (color + 1 == AllCubeList[i - 11].color && rand2 < 0f
+                            || color + 1 != AllCubeList[i - 11].color && rand2 > 0f)
                     {
                         float rand2_Abs = Mathf.Abs(rand2);
                         if (UnityEngine.Random.Range(0f, 1f) <= rand2_Abs)
@@ -663,6 +663,7 @@ public class CubeManager: MonoBehaviour
             result.Add(c8);
         }
 
+        GameManager.cubeIsMoving = true;
         promptStartTime = 0;
         StopPrompt();
         // As with normal clears, the bonus popup needs at least 3 cubes; the true flag marks it as

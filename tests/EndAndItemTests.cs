@@ -27,6 +27,7 @@ public class EndAndItemTests
 
         PlayerLoop.Run(4f);
         Game.WaitForTaps();
+        Assert.Equal(new Vector3(630, 630), Board.At(9, 9).transform.localPosition);
         var status = gameManager.GetGameStatus();
         Assert.Equal((2, 3000, 1000), (status.currentLevel, status.targetScore, status.currentScore));
         Assert.Equal(100, Board.Cubes.Count);
@@ -78,7 +79,7 @@ public class EndAndItemTests
         GameScene.Click("GiftPopup", "Close");
 
         data.item1Count = 1;
-        Board.Paint((row, column) => row == 4 && column == 4 ? 5 : 1 + (row + column) % 4);
+        Board.Paint((row, column) => row == 4 && column == 4 ? 5 : row == 9 && column < 2 ? 3 : 1 + (row + column) % 4);
         int score = gameManager.GetGameStatus().currentScore;
         GameScene.Click("MainGamePanel", "UseItem1");
         Assert.Equal("shown", Game.Item("MainGamePanel", "item1using"));
@@ -88,6 +89,7 @@ public class EndAndItemTests
         PlayerLoop.Run(0.1f);
         Assert.Equal("shown", Game.Item("BonusPopup", "bomb"));
         string popupScore = Game.Item("BonusPopup", "score");
+        GameScene.Tap(9, 0);
         Game.WaitForTaps();
         PlayerLoop.Run(1.5f);
         Assert.Equal((0, 91), (data.item1Count, Board.Cubes.Count));
